@@ -76,6 +76,9 @@ namespace Simon
 
             // Show the Top Score on the scoreboard
             FormatScoreBoard(int.Parse(TopScore));
+
+            // Put the current score back in a couple seconds
+            TopScoresTimer.Begin();
         }
         /// <summary>
         /// Puts the current score back after the top score has been shown.
@@ -106,6 +109,7 @@ namespace Simon
             // Clear Out any old game information
             CurrentPosition = 0;
             PlayerPosition = 0;
+            CurrentScore = "00";
             // New lists are made, so a round still pending from the last game cannot reuse the old
             // sequence.
             CurrentGame = new List<int>();
@@ -245,23 +249,23 @@ namespace Simon
         }
 
         /// <summary>
-        /// Each pad handler checks the press before playing its tone, so on a miss Fail.mp3 is
-        /// replaced at once by the pad tone.
+        /// Each pad handler plays its tone before checking the press, so on a miss Fail.mp3 is the
+        /// sound that plays.
         /// </summary>
         private void Green_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             GreenBtnPressed.Begin();
             // Click Simon Position 1
-            CheckButtonPress(1);
             PlaySound("Audio/tone1.mp3");
+            CheckButtonPress(1);
         }
 
         private void Red_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             RedBtnPressed.Begin();
             // Click Simon Position 2
-            CheckButtonPress(2);
             PlaySound("Audio/tone2.mp3");
+            CheckButtonPress(2);
         }
 
         private void BlueBtn_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -269,8 +273,8 @@ namespace Simon
 
             BlueBtnPressed.Begin();
             // Click Simon Position 4
-            CheckButtonPress(4);
             PlaySound("Audio/tone4.mp3");
+            CheckButtonPress(4);
 
         }
 
@@ -279,8 +283,8 @@ namespace Simon
 
             YellowBtnPressed.Begin();
             // Click Simon Position 3
-            CheckButtonPress(3);
             PlaySound("Audio/tone3.mp3");
+            CheckButtonPress(3);
 
         }
 
