@@ -1,6 +1,6 @@
 // Stand-in for the Silverlight browser plug-in: starts the App and lays its tree out, then takes
-// `click NAME` and `wait SECONDS`, one a line, and prints what a player would see and hear. Like
-// Application.Current, its clock and its output are statics.
+// `click NAME` and `wait SECONDS`, one a line, and prints what a player would see and hear. Its
+// clock and its output are statics.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

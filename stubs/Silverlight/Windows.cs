@@ -205,12 +205,6 @@ namespace System.Windows
 
     public class Application
     {
-        public Application()
-        {
-            Current = this;
-        }
-
-        public static Application Current { get; private set; }
         public UIElement RootVisual { get; set; }
         public event StartupEventHandler Startup;
 
