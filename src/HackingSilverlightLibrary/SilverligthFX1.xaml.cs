@@ -17,6 +17,7 @@ namespace HackingSilverlightLibrary
 
         public FX()
         {
+            this.DefaultStyleKey = typeof(FX);
             Flip = false;
             AutoFlip = false;
         }
@@ -64,7 +65,7 @@ namespace HackingSilverlightLibrary
         private static void OnAutoFlipChanged(DependencyObject DpObj, DependencyPropertyChangedEventArgs e)
         {
             var ctrl = DpObj as FX;
-            if (ctrl != null)
+            if (ctrl != null && ctrl.AutoFlip)
             {
                 // Turning AutoFlip on also turns Flip on, since auto flipping needs flipping.
                 ctrl.Flip = true;
@@ -83,8 +84,7 @@ namespace HackingSilverlightLibrary
             var ctrl = DpObj as FX;
             if (ctrl != null)
             {
-                // The default style, and so the flip template, is chosen only once Flip changes;
-                // setting it to its current value does not run this callback.
+                // The default style, and so the flip template, is chosen here and in the constructor.
                 ctrl.DefaultStyleKey = typeof(FX);
             }
         }

@@ -164,7 +164,9 @@ namespace Simon
 
                     //Fire the animation on the New Button
                     NewBtnPressed.Begin();
-                    
+
+                    // The game is over: later presses are not checked until New
+                    CurrentGame.Clear();
                 }
                 else
                 {

@@ -37,10 +37,12 @@ namespace Simon.Tests
             Assert.Equal("FrontPresenter.Visibility = Visible\nBackPresenter.Visibility = Collapsed", Click(plugin, "Back").Replace("\r", ""));
         }
 
-        [Fact]
-        public void FlipAloneDoesNotFlipOnAClick()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void WithoutAutoFlipTheFrontShowsAndAClickDoesNotFlip(bool flip)
         {
-            var plugin = Start(new FX { Flip = true });
+            var plugin = Start(new FX { Flip = flip });
             Assert.Equal("", Click(plugin, "Front"));
             Assert.Equal("Back is not visible", Click(plugin, "Back"));
         }

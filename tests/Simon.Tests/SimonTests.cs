@@ -95,8 +95,13 @@ namespace Simon.Tests
         public void AMissPlaysTheFailSoundLastAndShowsTheScoreReached()
         {
             var pad = PlayFirstRound();
-            var lines = Run("wait 2", "wait 0.8", "click " + Other(pad));
+            var second = Played(Run("wait 2", "wait 0.8")).Last();
+            var lines = Run("click " + Other(pad));
             Assert.Equal("sound Audio/Fail.mp3", lines.Last(l => l.StartsWith("sound")));
+            Assert.Equal("01", Score);
+
+            // The game is over: the sequence repeated after the miss scores nothing
+            Run("click " + pad, "click " + second, "wait 3");
             Assert.Equal("01", Score);
         }
 
