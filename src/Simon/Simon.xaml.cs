@@ -55,7 +55,7 @@ namespace Simon
             PrefsBtnPressed.Begin();
 
             // Flip the game board over to the credits
-            SilverligthFX1.ExecuteFlip();
+            BoardFX.ExecuteFlip();
 
         }
 
