@@ -89,7 +89,7 @@ namespace HackingSilverlightLibrary
             }
         }
         public static readonly DependencyProperty FrontProperty = DependencyProperty.Register(
-            "Front", typeof(UIElement), typeof(FX), new PropertyMetadata((PropertyChangedCallback)null));
+            "Front", typeof(UIElement), typeof(FX), new PropertyMetadata(null));
 
         public UIElement Front
         {
@@ -98,7 +98,7 @@ namespace HackingSilverlightLibrary
         }
 
         public static readonly DependencyProperty BackProperty = DependencyProperty.Register(
-            "Back", typeof(UIElement), typeof(FX), new PropertyMetadata((PropertyChangedCallback)null));
+            "Back", typeof(UIElement), typeof(FX), new PropertyMetadata(null));
 
         public UIElement Back
         {

@@ -293,8 +293,7 @@ namespace Simon
         private void PlaySound(string SoundFile)
         {
              // Start Playing Computer sound
-            Uri A_Level = new Uri(SoundFile, UriKind.RelativeOrAbsolute);
-            SimonSounds.Source = A_Level;
+            SimonSounds.Source = new Uri(SoundFile, UriKind.RelativeOrAbsolute);
             SimonSounds.AutoPlay = true;
             SimonSounds.Play();
 
@@ -356,8 +355,7 @@ namespace Simon
         int RandomNumber(int min, int max)
         {
             // A new Random is made on every call.
-            Random RndNum = new Random();
-            return RndNum.Next(min, max);
+            return new Random().Next(min, max);
         }
         
     }
