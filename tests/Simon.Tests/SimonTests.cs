@@ -44,7 +44,7 @@ namespace Simon.Tests
 
         static string Other(string pad)
         {
-            return Pads[(System.Array.IndexOf(Pads, pad) + 1) % 4];
+            return Pads[(System.Array.IndexOf(Pads, pad) + 1) % Pads.Length];
         }
 
         string Score => ((System.Windows.Controls.TextBlock)((FrameworkElement)app.RootVisual).FindName("ActiveScoreCount")).Text;
